@@ -10,9 +10,10 @@ namespace Lantedor.DeviceIntegration.Time.Mock
     {
         /// <summary>
         /// The real source behind the token; it cancels only when the mocked time reaches
-        /// m_cancellationTime or when Cancel is called, never by wall-clock time.
+        /// m_cancellationTime, when Cancel is called or when the linked token cancels, never by
+        /// wall-clock time.
         /// </summary>
-        private readonly CancellationTokenSource m_innerCts = new CancellationTokenSource();
+        private readonly CancellationTokenSource m_innerCts;
         private DateTime m_cancellationTime;
         private bool m_disposed;
 
@@ -20,9 +21,11 @@ namespace Lantedor.DeviceIntegration.Time.Mock
         /// Initializes a new instance of the <see cref="MockedCancellationTokenSource"/> class.
         /// </summary>
         /// <param name="cancellationTime">The time to cancel the token source.</param>
-        public MockedCancellationTokenSource(DateTime cancellationTime)
+        /// <param name="linkedToken">A cancellation token that also cancels this token source.</param>
+        public MockedCancellationTokenSource(DateTime cancellationTime, CancellationToken linkedToken)
         {
             m_cancellationTime = cancellationTime;
+            m_innerCts = CancellationTokenSource.CreateLinkedTokenSource(linkedToken);
         }
 
         /// <inheritdoc />
@@ -32,11 +35,15 @@ namespace Lantedor.DeviceIntegration.Time.Mock
         public CancellationToken Token => m_innerCts.Token;
 
         /// <inheritdoc />
-        public bool IsDone => IsCancellationRequested;
+        public bool IsDone => m_disposed || IsCancellationRequested;
 
         /// <inheritdoc />
         public void UpdateCurrentTime(DateTime currentTime)
         {
+            // A source disposed by its user is left alone; IsDone lets the provider drop it.
+            if (m_disposed)
+                return;
+
             // Uses >= so that advancing exactly to the deadline cancels. For example, created at T
             // with a 5 s delay, AddTime of 5 s cancels it.
             if (currentTime >= m_cancellationTime)

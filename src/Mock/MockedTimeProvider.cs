@@ -126,10 +126,10 @@ namespace Lantedor.DeviceIntegration.Time.Mock
         /// <remarks>The time source will only progress if the <see cref="AddTime"/> method is called.</remarks>
         public ICancellationTokenSource CreateLinkedTimedTokenSource(CancellationToken linkedToken, TimeSpan delay)
         {
-            // Here linkedToken is never attached, so canceling it does not cancel the returned
-            // source; only AddTime or Cancel do.
+            // The returned source cancels when AddTime reaches its deadline, when Cancel is called
+            // or when linkedToken cancels.
             var timeToCancel = UtcNow.Add(delay);
-            var mockedCancellationTokenSource = new MockedCancellationTokenSource(timeToCancel);
+            var mockedCancellationTokenSource = new MockedCancellationTokenSource(timeToCancel, linkedToken);
             m_mockedEntities.Add(mockedCancellationTokenSource);
             return mockedCancellationTokenSource;
         }

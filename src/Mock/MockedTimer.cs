@@ -112,6 +112,7 @@ namespace Lantedor.DeviceIntegration.Time.Mock
         /// <inheritdoc />
         public void Close()
         {
+            Dispose();
         }
 
         /// <inheritdoc />
