@@ -124,7 +124,7 @@ namespace Lantedor.DeviceIntegration.Time.Tests
         }
 
         [Fact]
-        public void TimerWithoutAutoResetFiresOnceAndNoneAfterClose()
+        public void TimerWithoutAutoResetFiresOnceUntilStartedAgainAndNoneAfterClose()
         {
             var once = 0;
             var closed = 0;
@@ -143,6 +143,10 @@ namespace Lantedor.DeviceIntegration.Time.Tests
 
             Assert.Equal(1, once);
             Assert.Equal(1, closed);
+
+            onceTimer.Start();
+            m_time.AddTime(TimeSpan.FromSeconds(1));
+            Assert.Equal(2, once);
         }
 
         [Fact]

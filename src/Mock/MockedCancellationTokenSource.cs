@@ -35,7 +35,7 @@ namespace Lantedor.DeviceIntegration.Time.Mock
         public CancellationToken Token => m_innerCts.Token;
 
         /// <inheritdoc />
-        public bool IsDone => m_disposed || IsCancellationRequested;
+        public bool IsDone => m_disposed;
 
         /// <inheritdoc />
         public void UpdateCurrentTime(DateTime currentTime)

@@ -54,9 +54,8 @@ namespace Lantedor.DeviceIntegration.Time.Mock
                 if (!entities.IsDone) 
                     continue;
 
-                // Finished entities are disposed here, so a mocked token source that has been
-                // canceled is disposed by the provider and its token should not be relied on
-                // afterwards.
+                // Finished entities are disposed here. A mocked token source is finished only once
+                // its user has disposed it, so its token can still be read after it cancels.
                 entities.Dispose();
                 m_mockedEntities.RemoveAt(i);
             }
@@ -87,13 +86,13 @@ namespace Lantedor.DeviceIntegration.Time.Mock
         /// <remarks>Time will only progress if the <see cref="AddTime"/> method is called.</remarks>
         public Task Delay(TimeSpan delay, CancellationToken cancellationToken)
         {
-            // The end time is fixed now, from the mocked clock. A zero or negative delay still
-            // waits until the next AddTime call, even AddTime of zero.
-            var timeToWait = UtcNow.Add(delay);
+            // The end time is fixed now, from the mocked clock; an infinite delay never ends.
+            var timeToWait = delay == Timeout.InfiniteTimeSpan ? DateTime.MaxValue : UtcNow.Add(delay);
             var mockedDelay = new MockedDelay(timeToWait);
             m_mockedEntities.Add(mockedDelay);
-            // The task completes only after AddTime reaches the end time or the token cancels,
-            // never on its own.
+            // A zero or negative delay completes at once; any other completes only after AddTime
+            // reaches the end time or the token cancels.
+            mockedDelay.UpdateCurrentTime(UtcNow);
             return mockedDelay.DelayAsync(cancellationToken);
         }
 

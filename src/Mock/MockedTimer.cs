@@ -38,8 +38,8 @@ namespace Lantedor.DeviceIntegration.Time.Mock
         /// <inheritdoc />
         public bool Enabled
         {
-            // Starts false; Start and Stop only set this flag, they do not reschedule the next
-            // elapse time.
+            // Starts false; enabling a disabled timer restarts the countdown from the current mocked
+            // time, and a timer without AutoReset is disabled once it elapses.
             get 
                 => m_enabled;
             set
@@ -54,6 +54,9 @@ namespace Lantedor.DeviceIntegration.Time.Mock
                     throw new ArgumentException(
                         "The Interval property was set to a value greater than System.Int32.MaxValue before the timer was enabled.");
                 }
+
+                if (value && !m_enabled)
+                    m_nextElapseTime = m_timeProvider.UtcNow.AddMilliseconds(Interval);
 
                 m_enabled = value;
             }
@@ -91,8 +94,9 @@ namespace Lantedor.DeviceIntegration.Time.Mock
                     Elapsed?.Invoke(this, new ElapsedEventArgs(m_nextElapseTime));
 
                 // The next elapse is counted from the current time, not from the missed slot, and
-                // DateTime.MaxValue means it never fires again.
+                // DateTime.MaxValue means it does not fire again until it is started again.
                 m_nextElapseTime = AutoReset ? m_timeProvider.UtcNow.AddMilliseconds(Interval) : DateTime.MaxValue;
+                m_enabled &= AutoReset;
             }
         }
 
