@@ -47,16 +47,16 @@ namespace Lantedor.DeviceIntegration.Time.Mock
             // removed from the list, it can be by index lookup.
             for (int i = m_mockedEntities.Count - 1; i >= 0; i--)
             {
-                IMockedTimeEntity entities = m_mockedEntities[i];
+                IMockedTimeEntity entity = m_mockedEntities[i];
                 // All elapsed work happens in one step per call. For example, a 1 s repeating
                 // timer and an AddTime of 3 s fire only once.
-                entities.UpdateCurrentTime(UtcNow);
-                if (!entities.IsDone) 
+                entity.UpdateCurrentTime(UtcNow);
+                if (!entity.IsDone) 
                     continue;
 
                 // Finished entities are disposed here. A mocked token source is finished only once
                 // its user has disposed it, so its token can still be read after it cancels.
-                entities.Dispose();
+                entity.Dispose();
                 m_mockedEntities.RemoveAt(i);
             }
         }
