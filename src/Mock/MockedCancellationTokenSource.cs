@@ -93,7 +93,7 @@ namespace Lantedor.DeviceIntegration.Time.Mock
 
             // Adds to the existing deadline rather than to the current time. For example, a
             // deadline of T+5 s plus CancelAfter(2000) gives T+7 s.
-            m_cancellationTime = m_cancellationTime.Add(TimeSpan.FromMilliseconds((double)millisecondsDelay));
+            m_cancellationTime = m_cancellationTime.Add(TimeSpan.FromMilliseconds(millisecondsDelay));
         }
 
         /// <inheritdoc />

@@ -23,8 +23,6 @@ namespace Lantedor.DeviceIntegration.Time.Mock
         public MockedDelay(DateTime delayEndTime)
             : this(delayEndTime, new SemaphoreSlim(0, 1))
         {
-            // This repeats the assignment already done by the chained constructor.
-            m_delayEndTime = delayEndTime;
         }
 
         internal MockedDelay(DateTime delayEndTime, SemaphoreSlim semaphore)
